@@ -314,7 +314,7 @@ PlaceAgent BuildPlaceAgent(GameState state)
     // Offers only free locations whose color the card matches and that have at least one
     // affordable action.
     List<Location> locations = state.Board.Locations
-        .Where(l => !state.LocationOccupants.ContainsKey(l.Id) && card.Matches(l.RequiredColor)
+        .Where(l => !state.LocationOccupants.ContainsKey(l.Id) && card.Matches(l.CardColor)
                     && l.Actions.Any(a => (player.Resources - l.TotalCost(state.Board.Regions, player, state.RegionAllies, a)).IsNonNegative)).ToList();
     if (locations.Count == 0) throw new InvalidOperationException($"{card.Name} kan inte aktivera någon ledig, rimlig plats.");
 

@@ -1,6 +1,34 @@
 using System.Text.Json.Serialization;
+using Dorbelor.Boardgame.Swea.State;
 
 namespace Dorbelor.Boardgame.Swea.Commands;
+
+/// <summary>
+/// A player's or the table's request to the engine; GameDecider turns it into events.
+/// </summary>
+public interface IGameCommand;
+
+/// <summary>
+/// A null Config plays with <see cref="GameConfig.Default"/>.
+/// </summary>
+public sealed record InitializeGame(
+    int Seed,
+    IReadOnlyList<string> PlayerIds,
+    GameConfig? Config = null) : IGameCommand;
+
+public sealed record StartYear : IGameCommand;
+
+public sealed record EndYear : IGameCommand;
+
+/// <summary>
+/// Like EndTurn, DrawCards carries no PlayerId: every player draws.
+/// </summary>
+public sealed record DrawCards : IGameCommand;
+
+public sealed record GainInfluence(
+    string PlayerId,
+    string RegionId,
+    int Amount) : IGameCommand;
 
 public sealed record MoveTroops(
     string PlayerId,

@@ -14,32 +14,32 @@ public static class EventDeck
     private static Resources Grain(int amount) => new(amount, 0, 0, 0, 0);
 
     /// <summary>
-    /// Each kind fills different fields: gathering events use Regions and Resources, invasions use
-    /// Regions with strength, penalty and population, and location events carry a SpawnLocation for
-    /// that year. Ids must stay unique, as Get returns the first match.
+    /// Each kind fills different fields: gathering events use RegionIds and Gain, invasions use
+    /// RegionIds with strength, failure penalty and repel reward, and location events carry a
+    /// TemporaryLocation for that year. Ids must stay unique, as Get returns the first match.
     /// </summary>
     public static IReadOnlyList<YearEvent> All { get; } =
     [
-        new YearEvent("evt-god-skord", "God skörd", YearEventKind.GatherResources, "Rik skörd på slätterna. Agent i Östergötland eller Västergötland: +3 Säd.", Regions: ["reg-ostergotland", "reg-vastergotland"], Resources: Grain(3)),
-        new YearEvent("evt-ny-malmfyndighet", "Ny malmfyndighet", YearEventKind.GatherResources, "Ny malmåder i Bergslagen. Agent i Västmanland eller Närke: +2 Järn.", Regions: ["reg-vastmanland", "reg-narke"], Resources: Iron(2)),
-        new YearEvent("evt-hansans-sommar", "Hansans sommar", YearEventKind.GatherResources, "Livlig handel i hamnarna. Agent på Gotland eller i Stockholm: +3 Silver.", Regions: ["reg-gotland", "reg-stockholm"], Resources: Silver(3)),
-        new YearEvent("evt-uppsala-marknad", "Disting i Uppsala", YearEventKind.GatherResources, "Distingsmarknaden lockar köpmän. Agent i Uppland: +1 Säd, +2 Silver.", Regions: ["reg-uppland"], Resources: new Resources(1, 0, 2, 0, 0)),
+        new YearEvent("evt-god-skord", "God skörd", YearEventKind.GatherResources, "Rik skörd på slätterna. Agent i Östergötland eller Västergötland: +3 Säd.", RegionIds: ["reg-ostergotland", "reg-vastergotland"], Gain: Grain(3)),
+        new YearEvent("evt-ny-malmfyndighet", "Ny malmfyndighet", YearEventKind.GatherResources, "Ny malmåder i Bergslagen. Agent i Västmanland eller Närke: +2 Järn.", RegionIds: ["reg-vastmanland", "reg-narke"], Gain: Iron(2)),
+        new YearEvent("evt-hansans-sommar", "Hansans sommar", YearEventKind.GatherResources, "Livlig handel i hamnarna. Agent på Gotland eller i Stockholm: +3 Silver.", RegionIds: ["reg-gotland", "reg-stockholm"], Gain: Silver(3)),
+        new YearEvent("evt-uppsala-marknad", "Disting i Uppsala", YearEventKind.GatherResources, "Distingsmarknaden lockar köpmän. Agent i Uppland: +1 Säd, +2 Silver.", RegionIds: ["reg-uppland"], Gain: new Resources(1, 0, 2, 0, 0)),
 
-        new YearEvent("evt-dansk-harjning", "Dansk härjning", YearEventKind.Invasion, "Danska trupper går över gränsen till Småland.", Regions: ["reg-smaland"], InvasionStrength: 4, KrigArsenalPenalty: 2, AffectedPopulation: 1),
-        new YearEvent("evt-kurlandska-pirater", "Kurländska pirater", YearEventKind.Invasion, "Sjörövare hotar Gotlands kust.", Regions: ["reg-gotland"], InvasionStrength: 3, KrigArsenalPenalty: 1, AffectedPopulation: 1),
-        new YearEvent("evt-karelskt-harnadstag", "Karelskt härnadståg", YearEventKind.Invasion, "Karelare seglar in i Mälaren mot Stockholm och Uppland.", Regions: ["reg-stockholm", "reg-uppland"], InvasionStrength: 5, KrigArsenalPenalty: 1, AffectedPopulation: 1),
+        new YearEvent("evt-dansk-harjning", "Dansk härjning", YearEventKind.Invasion, "Danska trupper går över gränsen till Småland.", RegionIds: ["reg-smaland"], InvasionStrength: 4, FailurePenalty: 2, RepelReward: 1),
+        new YearEvent("evt-kurlandska-pirater", "Kurländska pirater", YearEventKind.Invasion, "Sjörövare hotar Gotlands kust.", RegionIds: ["reg-gotland"], InvasionStrength: 3, FailurePenalty: 1, RepelReward: 1),
+        new YearEvent("evt-karelskt-harnadstag", "Karelskt härnadståg", YearEventKind.Invasion, "Karelare seglar in i Mälaren mot Stockholm och Uppland.", RegionIds: ["reg-stockholm", "reg-uppland"], InvasionStrength: 5, FailurePenalty: 1, RepelReward: 1),
 
-        new YearEvent("evt-skanninge-mote", "Skänninge möte", YearEventKind.Location,
+        new YearEvent("evt-skanninge-mote", "Skänninge möte", YearEventKind.TemporaryLocation,
             Description: "Kyrkomöte i Skänninge; påvens legat tar emot.",
-            SpawnLocation: new Location("loc-evt-skanninge-mote", "Skänninge möte", "reg-ostergotland", null, CardColor.White,
+            TemporaryLocation: new Location("loc-evt-skanninge-mote", "Skänninge möte", "reg-ostergotland", CardColor.White,
                 [new GameAction("+2 inflytande", default, default, 0, 0, 2)], Silver(1), "Kyrkomöte — bara i år.")),
-        new YearEvent("evt-alvsborgs-lagring", "Fältläger vid Älvsborg", YearEventKind.Location,
+        new YearEvent("evt-alvsborgs-lagring", "Fältläger vid Älvsborg", YearEventKind.TemporaryLocation,
             Description: "Ett fältläger slås upp i Västergötland.",
-            SpawnLocation: new Location("loc-evt-faltlager", "Fältläger", "reg-vastergotland", null, CardColor.Green | CardColor.Blue,
+            TemporaryLocation: new Location("loc-evt-faltlager", "Fältläger", "reg-vastergotland", CardColor.Green | CardColor.Blue,
                 [GameAction.Muster(2)], Grain(1), "Fältläger — bara i år.")),
-        new YearEvent("evt-hansans-kogg", "Hansans kogg", YearEventKind.Location,
+        new YearEvent("evt-hansans-kogg", "Hansans kogg", YearEventKind.TemporaryLocation,
             Description: "En hansekogg ankrar i Söderköping och handlar järn mot silver.",
-            SpawnLocation: new Location("loc-evt-hansekogg", "Hansekoggen", "reg-ostergotland", null, CardColor.Blue | CardColor.Grey,
+            TemporaryLocation: new Location("loc-evt-hansekogg", "Hansekoggen", "reg-ostergotland", CardColor.Blue | CardColor.Grey,
                 [new GameAction("Köp 2 Järn för 2 Silver", Silver(2), Iron(2)), new GameAction("Sälj 2 Järn → +5 Silver", Iron(2), Silver(5))], default, "Hansekogg — bara i år.")),
     ];
 

@@ -559,7 +559,7 @@ public static class GameDecider
         Card card = player.Hand.FirstOrDefault(x => x.Id == c.CardId)
             ?? throw new InvalidOperationException($"Player '{c.PlayerId}' has no '{c.CardId}' in hand.");
         // The card must match the location's required color.
-        if (!card.Matches(location.RequiredColor))
+        if (!card.Matches(location.CardColor))
         {
             throw new InvalidOperationException($"Card '{card.Id}' does not match {location.Name}.");
         }
@@ -869,7 +869,7 @@ public static class GameDecider
             {
                 foreach (Location location in state.Board.Locations)
                 {
-                    if (state.LocationOccupants.ContainsKey(location.Id) || !card.Matches(location.RequiredColor))
+                    if (state.LocationOccupants.ContainsKey(location.Id) || !card.Matches(location.CardColor))
                     {
                         continue;
                     }

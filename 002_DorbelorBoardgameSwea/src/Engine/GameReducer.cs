@@ -201,10 +201,10 @@ public static class GameReducer
             CurrentEvent: null,
             Supply: RecruitmentPool.Supply);
         return new GameState(
-            GameId: e.Seed,
+            Seed: e.Seed,
             Config: config,
             Year: 0,
-            Phase: GamePhase.Draw,
+            Phase: GamePhase.Setup,
             Rng: e.InitialRng,
             Players: players,
             Board: board,

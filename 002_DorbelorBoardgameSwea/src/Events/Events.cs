@@ -3,6 +3,11 @@ using Dorbelor.Boardgame.Swea.State;
 
 namespace Dorbelor.Boardgame.Swea.Events;
 
+/// <summary>
+/// A fact the game recorded; GameReducer folds it into the state.
+/// </summary>
+public interface IGameEvent;
+
 public sealed record YearEnded(int Year) : IGameEvent;
 
 /// <summary>

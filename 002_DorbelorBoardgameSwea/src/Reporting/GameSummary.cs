@@ -63,11 +63,11 @@ public sealed record GameSummary(
         if (init is null || ended is null)
             throw new InvalidOperationException("The log is not a finished game.");
 
-        // PlayerIds is the seat order; a score table reads left to right by it.
+        // PlayerIds is the seat order, numbered from one; a score table reads left to right by it.
         var seats = init.PlayerIds
             .Select((id, seat) => new PlayerSummary(
                 id,
-                seat,
+                seat + 1,
                 ended.VictoryPoints.GetValueOrDefault(id),
                 ended.Winners.Contains(id),
                 locations[id],

@@ -31,4 +31,14 @@ public enum CardColor
     Grey = 1 << 4,
     PapalGold = 1 << 5,
     FolkungarBlue = 1 << 6,
+    Black = 1 << 7,
+}
+
+/// <summary>
+/// A player's standing in a region; three or better enters the region for free (see
+/// <see cref="Region.CostAtStanding"/>).
+/// </summary>
+public enum Standing
+{
+    High = 3,
 }

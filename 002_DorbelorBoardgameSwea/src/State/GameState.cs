@@ -18,7 +18,7 @@ public sealed record GameState(
     IReadOnlyList<PlayerState> Players,
     BoardState Board,
     string FirstPlayerId,
-    string ActivePlayerId,
+    string? ActivePlayerId,
     bool AgentPlacedThisTurn,
     IReadOnlyDictionary<string, string> LocationOccupants,
     IReadOnlyDictionary<string, string> RegionAllies,

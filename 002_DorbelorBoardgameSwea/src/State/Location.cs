@@ -7,9 +7,9 @@ namespace Dorbelor.Boardgame.Swea.State;
 /// </summary>
 /// <param name="Id">Stable identifier (e.g. "loc_farm_of_ready").</param>
 /// <param name="Name">Display name.</param>
-/// <param name="RegionId">Region this location sits in.</param>
-/// <param name="OrganizationId">Owning organization.</param>
-/// <param name="RequiredColor">Colour an action must be performed with.</param>
+/// <param name="RegionId">Region this location sits in; null for an organization's location.</param>
+/// <param name="OrganizationId">Owning organization, if any.</param>
+/// <param name="CardColor">Colour an action must be performed with.</param>
 /// <param name="Actions">
 /// The actions a player may attempt here. Chen-Ya: any one (failure
 /// costs a wound). No-dachi: as Chen-Ya but special actions cost two
@@ -19,8 +19,8 @@ namespace Dorbelor.Boardgame.Swea.State;
 /// location, gold cost) or special action (search the recruitment pool).
 /// A location may offer more than one option.
 /// </param>
-/// <param name="Cost">Extra resource cost to stay here past the region's free minimum (Capital).</param>
-/// <param name="Description">Optional rules text for the possible actions.</param>
+/// <param name="RowCost">Extra resource cost to stay here past the region's free minimum (Capital).</param>
+/// <param name="Text">Optional rules text for the possible actions.</param>
 /// <param name="ChargesRegionCost">
 /// Whether moving to this location triggers the per-standing gold-or-star
 /// charge of its region. Every ordinary location charges; Skull
@@ -29,13 +29,13 @@ namespace Dorbelor.Boardgame.Swea.State;
 public sealed record Location(
     string Id,
     string Name,
-    string RegionId,
-    string OrganizationId,
-    CardColor RequiredColor,
+    string? RegionId,
+    CardColor CardColor,
     IReadOnlyList<GameAction> Actions,
-    Resources Cost = default,
-    string Description = "",
-    bool ChargesRegionCost = true
+    Resources RowCost = default,
+    string Text = "",
+    bool ChargesRegionCost = true,
+    string? OrganizationId = null
 )
 {
     /// <summary>
@@ -53,7 +53,7 @@ public sealed record Location(
     {
         // Locations that skip the region charge, or have no region, pay only their own premium,
         // and the region list is never searched for them.
-        if (RegionId is null || !ChargesRegionCost) return Cost;
+        if (RegionId is null || !ChargesRegionCost) return RowCost;
         // First throws if no region carries this Id, so the list passed in must contain this
         // location's region.
         Region region = regions.First(r => r.Id == RegionId);
@@ -64,7 +64,7 @@ public sealed record Location(
             ? 2
             : Math.Min(player.StandingByRegion.GetValueOrDefault(RegionId), 1);
         // Only resources are summed; the region's star cost is not added here.
-        return region.CostAtStanding(standing) + Cost;
+        return region.CostAtStanding(standing) + RowCost;
     }
 
     /// <summary>

@@ -31,6 +31,9 @@ namespace Dorbelor.Boardgame.Swea.State;
 /// Categories: <c>"A"</c> (0), <c>"B"</c> (1), <c>"C"</c> (default),
 /// <c>"D"</c> (3), <c>"E"</c> (3), <c>"F"</c> (3), <c>"G"</c> (5).
 /// </param>
+/// <param name="InfluenceGainCost">
+/// Cost of one level of influence here; raising to level k costs k times it.
+/// </param>
 public sealed record Region(
     string Id,
     string Name,
@@ -39,7 +42,8 @@ public sealed record Region(
     Standing HighStandingMinimum,
     bool HasStarCost,
     int Order,
-    int BlockerCount
+    int BlockerCount,
+    Resources InfluenceGainCost
 )
 {
     /// <summary>
@@ -61,6 +65,6 @@ public sealed record Region(
     {
         <= 1 => CostToLowStanding,
         2 => CostToMediumStanding,
-        _ => Resources.None
+        _ => Resources.Zero
     };
 }

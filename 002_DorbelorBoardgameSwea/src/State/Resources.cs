@@ -11,9 +11,9 @@ namespace Dorbelor.Boardgame.Swea.State;
 /// <param name="Influence">Court influence, paid at the Royal Court.</param>
 /// <param name="Troops">Troops.</param>
 public readonly record struct Resources(
-    int Grain,
-    int Iron,
-    int Silver,
+    int Grain = 0,
+    int Iron = 0,
+    int Silver = 0,
     int Influence = 0,
     int Troops = 0)
 {
