@@ -75,7 +75,7 @@ public static class StateEvaluator
     {
         switch (state.Board.CurrentEvent)
         {
-            case { Kind: YearEventKind.Bonus } s:
+            case { Kind: YearEventKind.GatherResources } s:
                 return s.Regions.Any(r => GameDecider.HasAgentInRegion(state, me.Id, r)) ? Value(s.Gain, w) : 0;
 
             case { Kind: YearEventKind.Invasion } s:
