@@ -6,6 +6,7 @@ using Dorbelor.Boardgame.Swea.Events;
 using Dorbelor.Boardgame.Swea.Reporting;
 using Dorbelor.Boardgame.Swea.State;
 using Spectre.Console;
+using Region = Dorbelor.Boardgame.Swea.State.Region;
 
 var versionFlag = "--version";
 if (args.Contains(versionFlag))
@@ -131,9 +132,9 @@ while (true)
 
 string[] GetMenuChoices(GameState state) => state.Phase switch
 {
-    GamePhase.Setup or GamePhase.YearEnd => new[] { "Starta år", "Avsluta" },
+    GamePhase.Setup or GamePhase.Scoring => new[] { "Starta år", "Avsluta" },
     GamePhase.Draw => new[] { "🎴 Dra 5 kort", "Avsluta" },
-    GamePhase.TurnSequence => GetPlayerActions(state),
+    GamePhase.Placement => GetPlayerActions(state),
     _ => new[] { "Avsluta" },
 };
 
@@ -226,9 +227,9 @@ static IReadOnlyDictionary<string, IPlayerBot> CreateBots(GameSetup setup)
 void RunBots(GameEngine engine, IReadOnlyDictionary<string, IPlayerBot> bots, List<string> log, Action<IGameCommand> record)
 {
     // Bots keep moving one after another while a bot seat is active, and stop at a human seat or
-    // when the phase leaves TurnSequence. With every seat a bot, a whole turn sequence runs
+    // when the phase leaves Placement. With every seat a bot, a whole turn sequence runs
     // without prompting.
-    while (engine.State.Phase == GamePhase.TurnSequence && engine.State.ActivePlayerId is { } active
+    while (engine.State.Phase == GamePhase.Placement && engine.State.ActivePlayerId is { } active
            && bots.TryGetValue(active, out var bot))
     {
         // The state is captured before Execute so the description is built from the pre-move
