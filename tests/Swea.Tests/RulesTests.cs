@@ -75,6 +75,10 @@ public class RulesTests
         // Without the region's ally, any standing pays the low-standing entry (Location.ExtraCost).
         Assert.Equal(new Resources(Iron: 2, Silver: 1),
             Locations.Get("loc-soderkoping").ExtraCost(engine.State!.Board.Regions, Player(engine, "P1"), engine.State.RegionAllies));
+
+        // A region whose free entry starts at four still charges the two-standing cost at three.
+        Region stockholm = Regions.All.Single(r => r.Id == "reg-stockholm") with { HighStandingMinimum = (Standing)4 };
+        Assert.Equal((new Resources(Silver: 1), Resources.Zero), (stockholm.CostAtStanding(3), stockholm.CostAtStanding(4)));
     }
 
     [Fact]

@@ -35,8 +35,8 @@ public enum CardColor
 }
 
 /// <summary>
-/// A player's standing in a region; three or better enters the region for free (see
-/// <see cref="Region.CostAtStanding"/>).
+/// A player's standing in a region; a region's <see cref="Region.HighStandingMinimum"/> or better
+/// enters it for free (see <see cref="Region.CostAtStanding"/>).
 /// </summary>
 public enum Standing
 {

@@ -57,14 +57,15 @@ public sealed record Region(
 
     /// <summary>
     /// Cost of entering this region at <paramref name="standing"/>
-    /// (zero to five; zero or one pays the one-standing cost, two the
-    /// two-standing cost, three or better is free). Star entries are
+    /// (zero to five; zero or one pays the one-standing cost,
+    /// <see cref="HighStandingMinimum"/> or better is free, and a standing
+    /// in between pays the two-standing cost). Star entries are
     /// not resources and are paid separately by the caller.
     /// </summary>
     public Resources CostAtStanding(int standing) => standing switch
     {
         <= 1 => CostToLowStanding,
-        2 => CostToMediumStanding,
+        _ when standing < (int)HighStandingMinimum => CostToMediumStanding,
         _ => Resources.Zero
     };
 }
