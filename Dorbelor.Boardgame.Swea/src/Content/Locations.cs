@@ -46,8 +46,8 @@ public static class Locations
         LocLinkopingsStift,
         LocSkaraDomkyrka,
         LocUppsalaDomkyrka,
-        LocHalmstadBorg,
-        DanishMarrige,
+        LocVordingeBorg,
+        DanishMarriage,
         LocVisbyKontor, // Handelsavtal - 1 silver -> +2 inflytande, 1 järn -> 3 silver
         LocTyskaBryggan, // Besök handelskammaren - +1 inflytande @grey
         LocTravelToRome, // Travel to Rome - 5 silver -> +2 papal influence @papal.
@@ -318,7 +318,7 @@ public static class Locations
     /// class. Like every organization location, it has no RegionId, and its OrganizationId matches
     /// an Id in Organizations.All.
     /// </summary>
-    private static Location LocHalmstadBorg => new(
+    private static Location LocVordingeBorg => new(
         Id: "loc-vordinge-borg",
         Name: "Besök Vordinge Borg",
         RegionId: null,
@@ -328,7 +328,7 @@ public static class Locations
         RowCost: Silver(7),
         Text: ""
     );
-    private static Location DanishMarrige => new(
+    private static Location DanishMarriage => new(
         Id: "loc-danish-marrige",
         Name: "Anordna giftemål",
         RegionId: null,
