@@ -79,7 +79,7 @@ public static class Locations
         Name: "Bergslagen",
         RegionId: "reg-vastmanland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+5 Järn", new Resources(0, 0, 0, 0, 0), Iron(5))],
+        Actions: [new GameAction("+5 Järn", Resources.Zero, Iron(5))],
         RowCost: Grain(2),
         Text: "Järn från gruvorna."
     );
@@ -89,7 +89,7 @@ public static class Locations
         Name: "Norberg",
         RegionId: "reg-vastmanland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+3 Järn", new Resources(0, 0, 0, 0, 0), Iron(3))],
+        Actions: [new GameAction("+3 Järn", Resources.Zero, Iron(3))],
         RowCost: Silver(0),
         Text: "Osmundjärn."
     );
@@ -100,7 +100,7 @@ public static class Locations
         RegionId: "reg-narke",
         CardColor: CardColor.Red,
         Actions: [
-            new GameAction("+2 Järn, dra 1 kort", new Resources(0, 0, 0, 0, 0), Iron(2), DrawCards: 1)
+            new GameAction("+2 Järn, dra 1 kort", Resources.Zero, Iron(2), DrawCards: 1)
         ],
         RowCost: Silver(0),
         Text: "Liten gruva, goda kontakter."
@@ -115,7 +115,7 @@ public static class Locations
         Name: "Utö Gruvor",
         RegionId: "reg-stockholm",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+4 Järn, +3 Silver", new Resources(0, 0, 0, 0, 0), Iron(4) + Silver(3))],
+        Actions: [new GameAction("+4 Järn, +3 Silver", Resources.Zero, Iron(4) + Silver(3))],
         RowCost: Silver(2),
         Text: "Skärgårdsjärn."
     );
@@ -125,7 +125,7 @@ public static class Locations
         Name: "Taberg",
         RegionId: "reg-smaland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+3 Järn", new Resources(0, 0, 0, 0, 0), Iron(3))],
+        Actions: [new GameAction("+3 Järn", Resources.Zero, Iron(3))],
         RowCost: Grain(1),
         Text: "Malm från höglandet."
     );
@@ -135,7 +135,7 @@ public static class Locations
         Name: "Uppsalaslätten",
         RegionId: "reg-uppland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+3 Säd", new Resources(0, 0, 0, 0, 0), Grain(3))],
+        Actions: [new GameAction("+3 Säd", Resources.Zero, Grain(3))],
         RowCost: Silver(1),
         Text: "Kungens säd."
     );
@@ -145,7 +145,7 @@ public static class Locations
         Name: "Vadsbo Härad",
         RegionId: "reg-vastergotland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+2 Säd", new Resources(0, 0, 0, 0, 0), Grain(2))],
+        Actions: [new GameAction("+2 Säd", Resources.Zero, Grain(2))],
         RowCost: Silver(0),
         Text: ""
     );
@@ -155,7 +155,7 @@ public static class Locations
         Name: "Vingåkersbygden",
         RegionId: "reg-sodermanland",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+5 Säd", new Resources(0, 0, 0, 0, 0), Grain(5))],
+        Actions: [new GameAction("+5 Säd", Resources.Zero, Grain(5))],
         RowCost: Silver(2),
         Text: ""
     );
@@ -196,7 +196,7 @@ public static class Locations
         Name: "Söderköping",
         RegionId: "reg-ostergotland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+5 Silver", new Resources(0, 0, 0, 0, 0), Silver(5))],
+        Actions: [new GameAction("+5 Silver", Resources.Zero, Silver(5))],
         RowCost: Iron(2),
         Text: ""
     );
@@ -206,7 +206,7 @@ public static class Locations
         Name: "Lödöse",
         RegionId: "reg-vastergotland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+3 Silver", new Resources(0, 0, 0, 0, 0), Silver(3))],
+        Actions: [new GameAction("+3 Silver", Resources.Zero, Silver(3))],
         RowCost: Iron(1),
         Text: "Handel på västkusten."
     );
@@ -216,7 +216,7 @@ public static class Locations
         Name: "Sigtuna",
         RegionId: "reg-uppland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+5 Silver", new Resources(0, 0, 0, 0, 0), Silver(5))],
+        Actions: [new GameAction("+5 Silver", Resources.Zero, Silver(5))],
         RowCost: Iron(2),
         Text: "Gammal myntstad."
     );
@@ -226,7 +226,7 @@ public static class Locations
         Name: "Nyköpings Hamn",
         RegionId: "reg-sodermanland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+3 Silver", new Resources(0, 0, 0, 0, 0), Silver(3))],
+        Actions: [new GameAction("+3 Silver", Resources.Zero, Silver(3))],
         RowCost: Iron(1),
         Text: ""
     );
@@ -242,7 +242,7 @@ public static class Locations
         RegionId: "reg-gotland",
         CardColor: CardColor.White,
         Actions: [
-            new GameAction("+2 Silver", new Resources(0, 0, 0, 0, 0), Silver(2)),
+            new GameAction("+2 Silver", Resources.Zero, Silver(2)),
             new GameAction("Betala 1 Järn → +3 Silver", Iron(1), Silver(3)),
             new GameAction("Betala 2 Järn → +5 Silver", Iron(2), Silver(5)),
             new GameAction("Betala 3 Järn → +9 Silver", Iron(3), Silver(9))
@@ -281,7 +281,7 @@ public static class Locations
         Name: "Uppsala Domkyrka",
         RegionId: "reg-uppland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+2 inflytande", new Resources(0, 0, 0, 0, 0), new Resources(0, 0, 0, 0, 0), 0, 0, 2)],
+        Actions: [new GameAction("+2 inflytande", Resources.Zero, Resources.Zero, 0, 0, 2)],
         RowCost: Silver(5),
         Text: "Ärkebiskopssäte."
     );
@@ -296,8 +296,8 @@ public static class Locations
         RegionId: "reg-ostergotland",
         CardColor: CardColor.White,
         Actions: [
-            new GameAction("+1 inflytande", new Resources(0, 0, 0, 0, 0), new Resources(0, 0, 0, 0, 0), 0, 0, 1),
-            new GameAction("Dra 1 kort", new Resources(0, 0, 0, 0, 0), new Resources(0, 0, 0, 0, 0), DrawCards: 1)
+            new GameAction("+1 inflytande", Resources.Zero, Resources.Zero, 0, 0, 1),
+            new GameAction("Dra 1 kort", Resources.Zero, Resources.Zero, DrawCards: 1)
         ],
         RowCost: Silver(2),
         Text: "Östgötastiftet."
@@ -308,7 +308,7 @@ public static class Locations
         Name: "Skara Domkyrka",
         RegionId: "reg-vastergotland",
         CardColor: CardColor.White,
-        Actions: [new GameAction("+1 inflytande", new Resources(0, 0, 0, 0, 0), new Resources(0, 0, 0, 0, 0), 0, 0, 1)],
+        Actions: [new GameAction("+1 inflytande", Resources.Zero, Resources.Zero, 0, 0, 1)],
         RowCost: Silver(3),
         Text: "Sveriges äldsta stift."
     );
@@ -334,7 +334,7 @@ public static class Locations
         RegionId: null,
         OrganizationId: "org-denmark",
         CardColor: CardColor.Red,
-        Actions: [new GameAction("+1 inflytande", new Resources(0, 0, 0, 0, 0), new Resources(0, 0, 0, 0, 0), 0, 0, 1)],
+        Actions: [new GameAction("+1 inflytande", Resources.Zero, Resources.Zero, 0, 0, 1)],
         RowCost: Silver(0),
         Text: ""
     );
@@ -350,7 +350,7 @@ public static class Locations
         OrganizationId: "org-hansa",
         CardColor: CardColor.Black,
         Actions: [
-            new GameAction("+2 inflytande", new Resources(0, 0, 0, 0, 0), Influence(2)),
+            new GameAction("+2 inflytande", Resources.Zero, Influence(2)),
             new GameAction("Betala 1 Järn → +3 Silver", Iron(1), Silver(3))
         ],
         RowCost: Silver(1),
