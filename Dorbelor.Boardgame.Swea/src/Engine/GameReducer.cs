@@ -5,24 +5,24 @@ using Dorbelor.Boardgame.Swea.State;
 namespace Dorbelor.Boardgame.Swea.Engine;
 
 /// <summary>
-/// The single point through which <see cref="GameState"/> changes (design.md §1.5, §7.3):
+/// The single point through which <see cref="GameState"/> changes:
 /// <c>Apply</c> folds one event into a state. Pure and deterministic; the reducer contains
-/// NO business rules — it copies what the event carries (persistence commandment 1).
+/// NO business rules — it copies what the event carries.
 /// Rule <i>resolution</i> (what a card gives, whether a move/attack/influence is allowed)
 /// lives in the handlers, which compute event payloads; <see cref="Replay"/> reproduces any
 /// game from its genesis by folding this reducer.
 /// </summary>
 public static class GameReducer
 {
-    /// <summary>Influence at or above which a player becomes the ally of a region (rules/himeji.md).</summary>
+    /// <summary>Influence at or above which a player becomes the ally of a region.</summary>
     private const int AllyInfluenceThreshold = 2;
 
-    /// <summary>Standing when a region's influence turns from positive to zero (rules/himeji.md).</summary>
+    /// <summary>Standing when a region's influence turns from positive to zero.</summary>
     private const int StandingHated = -1;
 
     /// <summary>
     /// Support-point needed in one region before the player receives a victory point
-    /// for ruling it (<c>docs/rules/himeji.md</c>, Victory).
+    /// for ruling it.
     /// </summary>
     public const int InfluenceVictoryPointThreshold = 2;
 
@@ -263,8 +263,8 @@ public static class GameReducer
 
     /// <summary>
     /// Applies an invasion's result: adds every involved player's influence delta in every
-    /// affected region (<paramref name="e"/>.<see cref="InvasionResolved.RegionIds"/>, design.md
-    /// §8.1.2), never below zero, updates the region allies, and recomputes victory points.
+    /// affected region (<paramref name="e"/>.<see cref="InvasionResolved.RegionIds"/>), never
+    /// below zero, updates the region allies, and recomputes victory points.
     /// </summary>
     private static GameState ApplyInvasionResolved(GameState state, InvasionResolved e)
     {
@@ -326,7 +326,7 @@ public static class GameReducer
 
     /// <summary>
     /// Acquires <see cref="CardBought"/>.<see cref="CardBought.Card"/> for the player, paying its cost, into their
-    /// discard pile (design.md §7.5.1.5). The acquired card is located in the recruitment market (→ the market
+    /// discard pile. The acquired card is located in the recruitment market (→ the market
     /// refills from the deck) or, failing that, the supply (→ its pile decreases, possibly to empty).
     /// </summary>
     private static GameState ApplyCardBought(GameState state, CardBought e)
@@ -346,8 +346,8 @@ public static class GameReducer
 
     /// <summary>
     /// Shifts one copy of card <paramref name="cardId"/> out of the supply (when it was not in the market): that
-    /// pile's <c>Count</c> decreases by one, so it may reach zero — an empty pile remains in the supply
-    /// (design.md §7.4.5). Acquisition only draws from piles that still have a copy, so one exists in the supply.
+    /// pile's <c>Count</c> decreases by one, so it may reach zero — an empty pile remains in the supply.
+    /// Acquisition only draws from piles that still have a copy, so one exists in the supply.
     /// </summary>
     private static BoardState TakeFromSupply(BoardState board, string cardId)
     {
@@ -368,7 +368,7 @@ public static class GameReducer
     /// <summary>
     /// Shifts one copy of card <paramref name="cardId"/> out of the market and, when the deck still holds at
     /// least one card, takes the top of the deck into that slot (the market stays filled; if the deck is empty
-    /// the slot is left empty — design.md §7.5.1.4/§7.5.1.5).
+    /// the slot is left empty).
     /// </summary>
     private static BoardState RefillMarket(BoardState board, string cardId)
     {
@@ -414,8 +414,8 @@ public static class GameReducer
     }
 
     /// <summary>
-    /// Applies a resolved influence gain: +<c>Amount</c> influence in <c>RegionId</c> (design.md §9.4),
-    /// victory-point recomputation for all players (design.md §10.1.1), and ally marking (rules/himeji.md).
+    /// Applies a resolved influence gain: +<c>Amount</c> influence in <c>RegionId</c>,
+    /// victory-point recomputation for all players, and ally marking.
     /// </summary>
     private static GameState ApplyInfluenceGained(GameState state, InfluenceGained e)
     {
@@ -433,7 +433,7 @@ public static class GameReducer
 
     /// <summary>
     /// Applies a resolved placement: hand→play area, yield, character action,
-    /// occupant mark, and the per-turn markers (design.md §5.2, §6.3).
+    /// occupant mark, and the per-turn markers.
     /// </summary>
     private static GameState ApplyAgentPlacedEvent(GameState state, AgentPlaced e)
     {
@@ -507,7 +507,7 @@ public static class GameReducer
         {
             Hand = player.Hand.Where((_, i) => i != cardIndex).ToList(),
             // The played agent card stays in the play area (still part of the player's
-            // total deck) until the year ends and it is discarded (design.md §5.2.5, §4.6).
+            // total deck) until the year ends and it is discarded.
             PlayArea = [.. player.PlayArea, playedCard],
             Resources = player.Resources
                         - e.LocationAction.Cost
@@ -584,7 +584,7 @@ public static class GameReducer
 
     /// <summary>
     /// The unique player with the highest region strength (influence plus troops), or null when
-    /// that strength is below the threshold or shared (rules/himeji.md, Victory).
+    /// that strength is below the threshold or shared.
     /// </summary>
     public static string? VictoryPointHolder(GameState state, string regionId)
     {
@@ -613,7 +613,7 @@ public static class GameReducer
 
     /// <summary>
     /// Influence plus troops in a region — the region strength both the majority
-    /// holder (VP) and the dominant (control) are computed from (design.md §8.2.3).
+    /// holder (VP) and the dominant (control) are computed from.
     /// </summary>
     private static int RegionStrength(PlayerState player, string regionId)
     {
