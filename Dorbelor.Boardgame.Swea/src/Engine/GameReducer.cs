@@ -187,12 +187,11 @@ public static class GameReducer
 
     private static GameState Init(GameInitialized e)
     {
-        var config = e.Config;
         var players = e.PlayerIds
-            .Select(id => PlayerState.New(id, e.Config.StartingResources, Dorbelor.Boardgame.Swea.Content.Regions.Ids, e.Config.AgentsPerPlayer))
+            .Select(id => PlayerState.New(id, e.Config.StartingResources, Regions.Ids, e.Config.AgentsPerPlayer))
             .ToList();
         var board = new BoardState(
-            Regions: Dorbelor.Boardgame.Swea.Content.Regions.All,
+            Regions: Regions.All,
             Locations: Locations.All,
             Organizations: Organizations.All,
             RecruitmentPool: [],
@@ -202,7 +201,7 @@ public static class GameReducer
             Supply: RecruitmentPool.Supply);
         return new GameState(
             Seed: e.Seed,
-            Config: config,
+            Config: e.Config,
             Year: 0,
             Phase: GamePhase.Setup,
             Rng: e.InitialRng,
