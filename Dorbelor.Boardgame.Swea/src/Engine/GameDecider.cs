@@ -43,7 +43,7 @@ public static class GameDecider
             InitializeGame c                   => DecideInitialize(state, c),
             StartYear                          => DecideStartYear(Require(state)),
             EndYear                            => DecideEndYear(Require(state)),
-            DrawCards c                        => DecideDrawCards(Require(state)),
+            DrawCards                          => DecideDrawCards(Require(state)),
             GainInfluence c                    => DecideGainInfluence(Require(state), c),
             MoveTroops c                       => DecideMoveTroops(Require(state), c),
             RepelInvaders c                    => DecideRepelInvaders(Require(state), c),
@@ -90,7 +90,7 @@ public static class GameDecider
         // keep the advanced generator. The shuffle order is fixed: starter decks by seat, then
         // recruitment, events and characters. Reordering it changes every deal for a given seed.
         DeterministicRandom rng = DeterministicRandom.FromSeed(c.Seed);
-        var events = new List<IGameEvent>(1) { new GameInitialized(
+        var events = new List<IGameEvent> { new GameInitialized(
             c.Seed,
             c.PlayerIds,
             c.Config ?? GameConfig.Default,
@@ -268,8 +268,7 @@ public static class GameDecider
 
         foreach (PlayerState player in state.Players)
         {
-            (DeterministicRandom next, CardsDrawn drawn) = DrawFrom(rng, player, handSize);
-            rng = next;
+            (rng, CardsDrawn drawn) = DrawFrom(rng, player, handSize);
             events.Add(drawn);
         }
         events.Add(new PhaseChanged(GamePhase.Placement));
@@ -617,8 +616,7 @@ public static class GameDecider
         if (totalDraw > 0)
         {
             // The placed card is still in the hand for this draw, not in the discard pile.
-            CardsDrawn drawn = DrawFrom(state.Rng, player, totalDraw).Event;
-            events.Add(drawn);
+            events.Add(DrawFrom(state.Rng, player, totalDraw).Event);
         }
         return events;
     }
@@ -922,13 +920,12 @@ public static class GameDecider
             // Move one troop from each source that has troops (null = the pooled Troops) to every other region.
             foreach (string? from in new List<string?> { null }.Concat(state.Board.Regions.Select(r => r.Id).Where(id => mover.TroopsByRegion.GetValueOrDefault(id) > 0)))
             {
-                string? fromId = from;
-                int available = fromId is null ? mover.Resources.Troops : TroopsAt(mover, fromId);
+                int available = from is null ? mover.Resources.Troops : TroopsAt(mover, from);
                 if (available <= 0)
                 {
                     continue;
                 }
-                foreach (Region r in state.Board.Regions.Where(r => r.Id != fromId))
+                foreach (Region r in state.Board.Regions.Where(r => r.Id != from))
                 {
                     yield return new MoveTroops(id, r.Id, 1, from);
                 }
