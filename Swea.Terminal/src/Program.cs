@@ -8,10 +8,9 @@ using Dorbelor.Boardgame.Swea.State;
 using Spectre.Console;
 using Region = Dorbelor.Boardgame.Swea.State.Region;
 
-var versionFlag = "--version";
-if (args.Contains(versionFlag))
+if (args.Contains("--version"))
 {
-    var raw = typeof(Program).Assembly.GetCustomAttribute<System.Reflection.AssemblyInformationalVersionAttribute>()?.InformationalVersion
+    var raw = typeof(Program).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion
               ?? "unknown";
     var p = raw.Split('+', 2);
     // Build metadata after '+' is cut to 7 characters, so "1.2.0+abcdef123" prints as "swea 1.2.0
@@ -32,7 +31,7 @@ else
 {
     // A missing or non-integer --seed falls back to 42. A bad --bots list prints its message and
     // exits.
-    try { setup = new GameSetup(ParseSeed(args) ?? 42, ParseSeats(args, ["P1", "P2", "P3", "P4"])); }
+    try { setup = new GameSetup(ParseSeed(args) ?? GameSetup.DefaultSeed, ParseSeats(args, ["P1", "P2", "P3", "P4"])); }
     catch (ArgumentException ex) { Console.Error.WriteLine(ex.Message); return; }
 }
 
