@@ -36,9 +36,9 @@ else
 }
 
 int seed = setup.Seed;
-IGameCommand config = new InitializeGame(seed, setup.PlayerIds);
+IGameCommand initialize = new InitializeGame(seed, setup.PlayerIds);
 var engine = GameEngine.Empty();
-engine.Execute(config);
+engine.Execute(initialize);
 var bots = CreateBots(setup);
 var log = new List<string>();
 string? csv = GetFlagValue(args, "--csv", $"swea-seed{seed}.csv");
@@ -51,7 +51,7 @@ if (recordPath is not null)
     {
         // Truncates any earlier file and writes InitializeGame first, so the seed and seats come
         // before every later command and a replay can start from the same setup.
-        File.WriteAllText(recordPath, CommandLog.ToLine(config) + "\n");
+        File.WriteAllText(recordPath, CommandLog.ToLine(initialize) + "\n");
         record = c => File.AppendAllText(recordPath!, CommandLog.ToLine(c) + "\n");
     }
     catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
@@ -60,7 +60,7 @@ if (recordPath is not null)
         return;
     }
 }
-string? error = $"frö {seed}";
+string? status = $"frö {seed}";
 
 while (true)
 {
@@ -68,7 +68,7 @@ while (true)
     try { RunBots(engine, bots, log, record); }
     catch (Exception ex) when (ex is InvalidOperationException or IOException or UnauthorizedAccessException)
     {
-        error = $"[red]Bot: {Markup.Escape(ex.Message)}[/]";
+        status = $"[red]Bot: {Markup.Escape(ex.Message)}[/]";
     }
 
     if (interactive) AnsiConsole.Clear();
@@ -77,7 +77,7 @@ while (true)
         AnsiConsole.MarkupLine($"[grey]🤖 {Markup.Escape(line)}[/]");
     // Clearing after display shows each bot line only once.
     log.Clear();
-    if (error is not null) AnsiConsole.MarkupLine(error);
+    if (status is not null) AnsiConsole.MarkupLine(status);
 
     // Without an interactive terminal the board is printed once and the program exits.
     if (!interactive)
@@ -112,7 +112,7 @@ while (true)
         // the record.
         record(command);
         var ended = events.OfType<GameEnded>().FirstOrDefault();
-        error = ended is not null
+        status = ended is not null
             ? $"[bold yellow]Spelet är slut — vinnare: {Markup.Escape(string.Join(", ", ended.Winners))} ({ended.VictoryPoints[ended.Winners[0]]} VP)[/]"
             : $"{action} → {events.Count} händelse(r), {engine.Log.Count} totalt";
         // The whole CSV is rebuilt from the full log at each year end, so the file always covers
@@ -120,12 +120,12 @@ while (true)
         if (csv is not null && events.Any(e => e is YearEnded))
         {
             File.WriteAllText(csv, YearStats.ToCsv(YearStats.FromLog(engine.Log)));
-            error += "\n[grey]CSV sparad: " + Markup.Escape(Path.GetFullPath(csv)) + "[/]";
+            status += "\n[grey]CSV sparad: " + Markup.Escape(Path.GetFullPath(csv)) + "[/]";
         }
     }
     catch (Exception ex) when (ex is InvalidOperationException or IOException or UnauthorizedAccessException)
     {
-        error = $"[red]{Markup.Escape(ex.Message)}[/]";
+        status = $"[red]{Markup.Escape(ex.Message)}[/]";
     }
 }
 
