@@ -245,7 +245,7 @@ void RunBots(GameEngine engine, IReadOnlyDictionary<string, IPlayerBot> bots, Li
     }
 }
 
-// Slår ihop ett nyaste loggrads 'text' med rakt upprepade 'text ×N' till 'text ×N+1'
+// Merges a line that repeats the newest log line, 'text' or 'text ×N', into 'text ×N+1'.
 void AppendLogLine(List<string> log, string line)
 {
     if (log.Count > 0)
