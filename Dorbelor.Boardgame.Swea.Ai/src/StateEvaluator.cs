@@ -29,7 +29,7 @@ public static class StateEvaluator
             if (GameDecider.HasAgentInRegion(state, playerId, region.Id)) score += w.RegionPresence;   // soft term
         }
 
-        score += Value(me.Resources, w);   // soft valuation of hoarding REs
+        score += Value(me.Resources, w);   // soft valuation of hoarding resources
         // Cancels the influence counted by Value above, so influence held after finishing the year
         // adds nothing.
         if (me.IsDoneForYear) score -= me.Resources.Influence * w.Influence;   // stranded influence
@@ -43,17 +43,17 @@ public static class StateEvaluator
         }
         // Clamped so that after the final year, card yield is zero rather than negative.
         var yearsLeft = Math.Max(0, state.Config.YearsPerGame - state.Year);
-        var inPlayCards = me.DrawPile.Concat(me.Hand).Concat(me.PlayArea).Concat(me.DiscardPile).ToList();
+        var ownedCards = me.DrawPile.Concat(me.Hand).Concat(me.PlayArea).Concat(me.DiscardPile).ToList();
         // Chance a card reaches hand: hand size 5 with 20 cards gives 0.25. Fewer cards than the
         // hand size clamps to 1. An empty deck is divided by 1, not 0.
-        var stillAvailableProb = Math.Min(1.0, state.Config.HandSize / (double)Math.Max(1, inPlayCards.Count));
-        score += w.CardYield * yearsLeft * stillAvailableProb * inPlayCards.Sum(c => YieldPerDraw(c, w));
+        var drawChance = Math.Min(1.0, state.Config.HandSize / (double)Math.Max(1, ownedCards.Count));
+        score += w.CardYield * yearsLeft * drawChance * ownedCards.Sum(c => YieldPerDraw(c, w));
 
         score += EventValue(state, me, w);   // the year event
         return score;
     }
 
-    /// REs for revealing PLUS the value of the card's best available action.
+    /// Resources for revealing plus the value of the card's best available action.
     static double YieldPerDraw(Card card, EvaluatorWeights w)
         => Value(card.RevealResources, w)
            + card.AvailableActions.Select(a => ActionValue(a, w)).DefaultIfEmpty(0).Max();
@@ -88,8 +88,8 @@ public static class StateEvaluator
                         : 0;
                 // Counts invasion regions where this player holds influence, whatever troops were
                 // committed.
-                var uncommitted = s.Regions.Count(r => me.InfluenceByRegion.GetValueOrDefault(r) > 0);
-                return committed * w.InvasionEffort - s.FailurePenalty * w.ContestedStrength * uncommitted;
+                var exposedRegions = s.Regions.Count(r => me.InfluenceByRegion.GetValueOrDefault(r) > 0);
+                return committed * w.InvasionEffort - s.FailurePenalty * w.ContestedStrength * exposedRegions;
         }
         return 0;
     }
